@@ -1,0 +1,7 @@
+namespace Dravevio.Tools.Common.AppSettings
+{
+  public class AppSettingsConstants
+  {
+    public const string Language = "language";
+  }
+}

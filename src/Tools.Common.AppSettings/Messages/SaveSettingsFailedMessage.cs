@@ -1,0 +1,7 @@
+namespace Dravevio.Tools.Common.AppSettings.Messages
+{
+  public class SaveSettingsFailedMessage
+  {
+    public string ErrorMessage { get; set; }
+  }
+}
