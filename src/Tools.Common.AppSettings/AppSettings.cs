@@ -16,6 +16,7 @@ namespace Dravevio.Tools.Common.AppSettings
     private static readonly string ReservedKey = "reserved.key";
     private static AppSettings instance;
     private static string _filePath;
+    private static Exception _loadError;
 
     static AppSettings()
     {
@@ -60,6 +61,7 @@ namespace Dravevio.Tools.Common.AppSettings
       }
 
       AppSettings result = null;
+      _loadError = null;
       try
       {
         using (var reader = new StreamReader(_filePath))
@@ -67,8 +69,9 @@ namespace Dravevio.Tools.Common.AppSettings
           result = (AppSettings)serializer.Deserialize(reader.BaseStream);
         }
       }
-      catch
+      catch (Exception e)
       {
+        _loadError = File.Exists(_filePath) && new FileInfo(_filePath).Length > 0 ? e : null;
         result = new AppSettings();
       }
 
@@ -79,6 +82,11 @@ namespace Dravevio.Tools.Common.AppSettings
     {
       try
       {
+        if (_loadError != null)
+        {
+          throw new InvalidOperationException($"Settings file {_filePath} could not be loaded and is not overwritten: {_loadError.Message}");
+        }
+
         var serializer = new XmlSerializer(typeof(AppSettings));
         using (var writer = new StreamWriter(_filePath))
         {

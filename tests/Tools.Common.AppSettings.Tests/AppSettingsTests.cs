@@ -35,7 +35,7 @@ namespace Dravevio.Tools.Common.AppSettings.Tests
     }
 
     [Fact]
-    public void MissingOrBrokenFileGivesEmptySettings()
+    public void MissingOrBrokenFileGivesEmptySettingsAndBrokenFileIsKept()
     {
       AppSettings.SetValue("kept.key", "v");
       File.Delete(FilePath);
@@ -47,6 +47,12 @@ namespace Dravevio.Tools.Common.AppSettings.Tests
       File.WriteAllText(FilePath, "not xml");
       AppSettings.Reload();
       Assert.Null(AppSettings.GetValue("kept.key"));
+      Assert.False(AppSettings.SetValue("other.key", "w"));
+      Assert.Equal("not xml", File.ReadAllText(FilePath));
+
+      File.WriteAllText(FilePath, "");
+      AppSettings.Reload();
+      Assert.True(AppSettings.SetValue("other.key", "w"));
     }
 
     [Fact]
