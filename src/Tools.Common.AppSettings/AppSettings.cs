@@ -55,10 +55,7 @@ namespace Dravevio.Tools.Common.AppSettings
 
     private static AppSettings DeserializeXmlFileToObject()
     {
-      XmlSerializer serializer = null;
-      {
-        serializer = new XmlSerializer(typeof(AppSettings));
-      }
+      var serializer = new XmlSerializer(typeof(AppSettings));
 
       AppSettings result = null;
       _loadError = null;
