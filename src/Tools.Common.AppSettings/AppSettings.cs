@@ -125,8 +125,7 @@ namespace Dravevio.Tools.Common.AppSettings
     /// <param name="value">Value</param>
     private void SetInstanceValue(string key, string value)
     {
-      Item item = null;
-      item = Items.FirstOrDefault(x => x.Key == key);
+      var item = Items.FirstOrDefault(x => x.Key == key);
       if (item != null)
       {
         item.Value = value;
@@ -149,8 +148,7 @@ namespace Dravevio.Tools.Common.AppSettings
 
     private string GetInstanceValue(string key)
     {
-      Item item = null;
-      item = Items.FirstOrDefault(x => x.Key == key);
+      var item = Items.FirstOrDefault(x => x.Key == key);
       if (item != null)
       {
         return item.Value;
